@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;
 using Dortabex.GeneralScanner;
-using Dortabex.UFileOptions;
 using Dortabex.ScannerLogger;
 using Novacode;
 using System.IO;
