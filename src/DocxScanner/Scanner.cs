@@ -41,7 +41,7 @@ namespace DocxScanner
 			// existing path wins.
 			if (File.Exists(param))
 			{
-				return new StreamReader(param).ReadToEnd();
+				return File.ReadAllText(param);
 			}
 			return param;
 		}
