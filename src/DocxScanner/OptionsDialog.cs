@@ -215,6 +215,7 @@ namespace DocxScanner
             defaultToolStripMenuItem.ShortcutKeys = ((Keys) ((Keys.D | Keys.Control)));
             defaultToolStripMenuItem.Size = new System.Drawing.Size(180, 24);
             defaultToolStripMenuItem.Text = "Default";
+            defaultToolStripMenuItem.Click += new System.EventHandler(defaultToolStripMenuItem_Click);
             // 
             // toolStripMenuItem1
             // 
@@ -253,6 +254,7 @@ namespace DocxScanner
             Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular,
                                            System.Drawing.GraphicsUnit.Point, ((byte) (204)));
             Icon = ((System.Drawing.Icon) (resources.GetObject("$this.Icon")));
+            KeyPreview = true;
             Name = "OptionsDialog";
             Text = "DocX Scanner options";
             Shown += new System.EventHandler(OptionsDialog_Shown);
@@ -312,6 +314,13 @@ namespace DocxScanner
 
         #region Maintenance Menu
 
+        private void defaultToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // The default options have no children, which leaves an empty file name.
+            options.setAsString("");
+            loadOptions();
+        }
+
         private void loadToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (openFileDialogOptions.ShowDialog() == DialogResult.OK)
@@ -338,6 +347,11 @@ namespace DocxScanner
         
         private void buttonHelp_Click(object sender, EventArgs e)
         {
+            MessageBox.Show("File name: the .docx document to localize. Each language is built into a subfolder, " +
+                            "named after the language, beside that document.\n\n" +
+                            "Options>>: Default resets the options; Load... and Save... read and write them " +
+                            "as .scannersettings files.",
+                            "DocX Scanner help", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         private void OptionsDialog_KeyUp(object sender, KeyEventArgs e)

@@ -70,11 +70,11 @@ namespace DocxScanner
 		/// </summary>
 		public void loadFromFile(string fileName)
 		{
-			StreamReader Tr;
 			if (File.Exists(fileName))
 			{
-				Tr = new StreamReader(fileName);
-				rootElement.InnerXml = Tr.ReadToEnd();
+				XmlDocument xml = new XmlDocument();
+				xml.Load(fileName);
+				setAsString(xml.DocumentElement.InnerXml);
 			}
 		}
 		
