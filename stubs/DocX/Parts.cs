@@ -65,7 +65,8 @@ namespace Novacode
             {
                 text += t.InnerText;
             }
-            formatting = new Formatting { xml = run["rPr", DocX.W] == null ? "" : run["rPr", DocX.W].OuterXml };
+            XmlElement rPr = run["rPr", DocX.W];
+            formatting = new Formatting { xml = rPr == null ? "" : rPr.OuterXml };
         }
 
         /// <summary>
