@@ -49,7 +49,7 @@ namespace ScannerHost
                 Console.WriteLine(log);
                 if ((string)result != "")
                 {
-                    File.WriteAllText(args[1], (string)result);
+                    File.WriteAllText((string)param, (string)result);
                 }
             }
             else if (command == "build" && args.Length == 3)

@@ -19,7 +19,7 @@ namespace DocxScanner.Tests
             EventHandler idle = null;
             idle = (sender, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().ToList().OfType<OptionsDialog>().FirstOrDefault();
+                OptionsDialog dialog = Application.OpenForms.OfType<OptionsDialog>().ToList().FirstOrDefault();
                 if (dialog != null)
                 {
                     Application.Idle -= idle;
