@@ -124,7 +124,7 @@ namespace DocxScanner.Tests
                 "Headers.first.Para[0].Text[0]", "de", "\"Erste Seite\"",
                 "Footers.odd.Para[0].Text[0]", "de", "\"Fußzeile\"",
                 "Para[0].Text[0]", "de", "\"Hallo \"",
-                "Para[1].Text[0]", "de", "\"Zelle\"");
+                "Tables[0].Para[0].Text[0]", "de", "\"Zelle\"");
             rows.SelectSingleNode("//row[@name='Headers.odd.Para[0].Text[0]']/native").InnerText = "\"\"";
 
             string log = build(rows, "de");

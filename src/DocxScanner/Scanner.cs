@@ -20,12 +20,12 @@ namespace DocxScanner
 		{
 			status = ScannerStatus.ssScanning;
 			ScannerLogger log = new ScannerLogger();
-			TargetHolder scanTarget = new TargetHolder(loadParamAsXmlString((string)AParamXMLDocument));
 			// Set first so the out parameter holds a value even when the scan throws.
 			AOutputXMLDocument = "";
 			// Errors go into the returned log instead of escaping to the host.
 			try
 			{
+				TargetHolder scanTarget = new TargetHolder(loadParamAsXmlString((string)AParamXMLDocument));
 				AOutputXMLDocument = new ScannerWorker(scanTarget, log).scan();
 			}
 			catch (Exception E)
@@ -50,15 +50,16 @@ namespace DocxScanner
 		{
 			status = ScannerStatus.ssBuilding;
 			ScannerLogger log = new ScannerLogger();
-			TargetHolder buildTarget = new TargetHolder(loadParamAsXmlString((string)AParamXMLDocument));
 			// Several languages come in one string separated by ';', and each is built on its own.
 			string[] languages = ALanguage.Split(';');
-			ScannerWorker sw = new ScannerWorker(buildTarget, log);
 			foreach (string L in languages)
 			{
-				// A failure in one language is logged and the rest still get built.
+				// A failure in one language is logged and the rest still get built. A parameter that
+				// can't be read fails each language with its own log entry.
 				try
 				{
+					TargetHolder buildTarget = new TargetHolder(loadParamAsXmlString((string)AParamXMLDocument));
+					ScannerWorker sw = new ScannerWorker(buildTarget, log);
 					sw.build(L);
 				}
 				catch(Exception E)

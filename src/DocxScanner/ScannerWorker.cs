@@ -49,8 +49,9 @@ namespace DocxScanner
 			t++;
 		    }
 		}
-		catch
+		catch (Exception e)
 		{
+		    logger.newEvent(MlEventType.etError, "Can not read text with context \"" + compileParaContext(baseContext, y, t) + "\".\n" + e.Message);
 		}
 		// The index advances even when a paragraph's runs throw. This keeps the paragraph numbers
 		// in scan the same as in build.
@@ -211,6 +212,28 @@ namespace DocxScanner
 		buildParagraphs(doc.Footers.even.Paragraphs, outDoc.Footers.even.Paragraphs, "Footers.even.", language);
 	    }
 	    
+	    foreach (Picture p in doc.Pictures)
+	    {
+	    	String context = "Pictures." + p.Name + ".Description";
+	        String tr_text = target.findTranslation(context, language);
+
+	        if (tr_text == null || tr_text == "")
+	        {
+	    	    logger.newEvent(MlEventType.etWarning, "Can not find row with context \"" + context + "\". try to rescan project.");
+		}
+		else
+		{
+		    // The output picture is picked by position, as the output paragraphs are.
+		    outDoc.Pictures[doc.Pictures.IndexOf(p)].Description = tr_text;
+		}
+	    }
+
+	    foreach (Table t in doc.Tables)
+	    {
+		// Tables come before the text paragraphs, as in scan, and use the same "Tables[<index>]." contexts.
+		buildParagraphs(t.Paragraphs, outDoc.Tables[doc.Tables.IndexOf(t)].Paragraphs, "Tables[" + t.Index + "].", language);
+	    }
+
 	    // text paragraphs
 
 	    buildParagraphs(doc.Paragraphs, outDoc.Paragraphs, "", language);

@@ -45,7 +45,7 @@ namespace Novacode
                 }
                 foreach (XmlElement docPr in body.GetElementsByTagName("docPr", WP))
                 {
-                    doc.Pictures.Add(new Picture { Name = docPr.GetAttribute("name"), Description = docPr.GetAttribute("descr") });
+                    doc.Pictures.Add(new Picture { Name = docPr.GetAttribute("name"), docPr = docPr });
                 }
 
                 // The body's own section properties name the header and footer parts by relationship id.

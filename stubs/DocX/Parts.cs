@@ -119,7 +119,14 @@ namespace Novacode
     public class Picture
     {
         public string Name;
-        public string Description;
+        internal XmlElement docPr;
+
+        // The wp:docPr descr attribute, read and written in place.
+        public string Description
+        {
+            get { return docPr.GetAttribute("descr"); }
+            set { docPr.SetAttribute("descr", value); }
+        }
     }
 
     public class PagePart
