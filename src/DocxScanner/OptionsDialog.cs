@@ -99,7 +99,7 @@ namespace DocxScanner
             // pictureBoxAlnotix
             // 
             pictureBoxAlnotix.Dock = DockStyle.Left;
-            pictureBoxAlnotix.Image = (System.Drawing.Image) Resources.App_icon;
+            pictureBoxAlnotix.Image = Resources.App_icon;
             pictureBoxAlnotix.Location = new System.Drawing.Point(0, 0);
             pictureBoxAlnotix.Name = "pictureBoxAlnotix";
             pictureBoxAlnotix.Size = new System.Drawing.Size(68, 63);

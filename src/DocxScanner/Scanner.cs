@@ -59,8 +59,7 @@ namespace DocxScanner
 				try
 				{
 					TargetHolder buildTarget = new TargetHolder(loadParamAsXmlString((string)AParamXMLDocument));
-					ScannerWorker sw = new ScannerWorker(buildTarget, log);
-					sw.build(L);
+					new ScannerWorker(buildTarget, log).build(L);
 				}
 				catch(Exception E)
 				{

@@ -40,12 +40,10 @@ namespace DocxScanner
 		
 		public string getLocalizedFileName(string localeID)
 		{
-			string result;
 			// The locale ID becomes a subfolder beside the source file, e.g. "C:\docs\a.docx" with
 			// "de" gives "C:\docs\de\a.docx".
-			result = Path.Combine(Path.GetDirectoryName(getFileName()),
-			                              localeID + Path.DirectorySeparatorChar + Path.GetFileName(getFileName()));
-			return result;
+			return Path.Combine(Path.GetDirectoryName(getFileName()),
+			                    localeID + Path.DirectorySeparatorChar + Path.GetFileName(getFileName()));
 		}
 		
 		public void setFileName(string Value)

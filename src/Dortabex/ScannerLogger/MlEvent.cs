@@ -15,8 +15,7 @@ namespace Dortabex.ScannerLogger
 		private MlEventType StrToEventType(string eventType)
 		{
 			// An unknown name gives index -1, which is cast to the enum as is.
-			int EventType = Array.FindIndex<string>(MlEventTypeExtensions.names, (s) => s.Equals(eventType));
-			return (MlEventType)EventType;
+			return (MlEventType)Array.FindIndex<string>(MlEventTypeExtensions.names, (s) => s.Equals(eventType));
 		}
 		
 		public MlEvent(MlEventType type)
