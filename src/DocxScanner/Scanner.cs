@@ -12,7 +12,7 @@ namespace DocxScanner
 	[System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
 	public class Scanner : IGeneralScanner
 	{
-		private byte progressPecentage;
+		private byte progressPercentage;
 		private ScannerStatus status;
 		
 		public void Scan(ref Object AParamXMLDocument, int ACodePage, out object ALogXMLDocument,
@@ -108,9 +108,9 @@ namespace DocxScanner
 			XmlElement rootNode = (XmlElement)xmlDoc.AppendChild(xmlDoc.CreateElement("status"));
 			
 			rootNode.AppendChild(xmlDoc.CreateElement("type")).InnerText = ScannerStatusExtensions.ToText(status);
-			// Reports progressPecentage as it stands; nothing in this class changes it, so it
+			// Reports progressPercentage as it stands; nothing in this class changes it, so it
 			// reads 0.
-			rootNode.AppendChild(xmlDoc.CreateElement("percentage")).InnerText = progressPecentage.ToString();
+			rootNode.AppendChild(xmlDoc.CreateElement("percentage")).InnerText = progressPercentage.ToString();
 			
 			AXMLDocument = xmlDoc.OuterXml;
 		}
